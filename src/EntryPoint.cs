@@ -66,7 +66,7 @@ namespace Plugin
                 .Enrich.WithProperty("ReleaseType", "dev")
                 .WriteTo.Sentry(item =>
                 {
-                    item.Dsn = "YOUR_SENTRY_DSN";
+                    item.Dsn = Environment.GetEnvironmentVariable("SENTRY_DSN") ?? "YOUR_SENTRY_DSN";
                     item.SendDefaultPii = true;
                     item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
                     item.MaxBreadcrumbs = 300;
